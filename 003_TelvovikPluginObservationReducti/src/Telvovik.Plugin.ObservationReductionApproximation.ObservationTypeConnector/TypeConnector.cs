@@ -13,9 +13,9 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
         {
             AlgType Alg;
             if (type == 0)
-                Alg = AlgType.Distance;
+                Alg = AlgType.Linear;
             else
-                Alg = AlgType.Angle;
+                Alg = AlgType.Geographical;
 
             return PointsApproximation.Approximation(positions.Select(a => PositionObservation_CoreToStean(a)).ToArray(), rpmValues.Select(a => a.Select(b => DoubleObservation_CoreToStean(b)).ToArray()).ToList(), Alg);
         }
@@ -24,9 +24,9 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
         {
             AlgType Alg;
             if (type == 0)
-                Alg = AlgType.Distance;
+                Alg = AlgType.Linear;
             else
-                Alg = AlgType.Angle;
+                Alg = AlgType.Geographical;
 
             return PointsReduction.DouglasPeuckerAngleDist(pointList.Select(a => Position_CoreToStean(a)).ToArray(), epsilon, Alg);
         }
