@@ -160,7 +160,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.Geometrix
         {
             double deg = (int)value;
             double min = (value - deg) * 60;
-            return System.Math.Abs((value - deg - min / 60) * 3600);
+            return System.Math.Abs((min - (int)min) * 60);
         }
 
         /// <summary>

@@ -373,7 +373,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.Geometrix
             double lat2 = DegToRad(end.Latitude);
             double lon2 = DegToRad(end.Longitude);
 
-            double arg = Math.Atan2(Math.Sin(lon1 - lon2) * Math.Cos(lat2), Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(lon1 - lon2));
+            double arg = Math.Atan2(Math.Sin(lon2 - lon1) * Math.Cos(lat2), Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(lon1 - lon2));
 
             while (arg < 0)
                 arg = arg + 2 * System.Math.PI;
