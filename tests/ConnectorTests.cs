@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Telvovik.Plugin.ObservationReductionApproximation.Geometrix;
 using Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConnector;
 using Xunit;
@@ -63,6 +64,9 @@ public class ConnectorTests
         var kept = connector.DouglasPeuckerAngleDist(track, epsilon, type);
 
         Assert.Equal(new[] { 0.0, 2, 3, 4 }, kept.Select(p => p.Longitude));
+        var all = Task.Run(() => connector.DouglasPeuckerAngleDist(track, 0, type));
+        Assert.True(all.Wait(5000), "epsilon 0 must end");
+        Assert.Equal(5, all.Result.Length);
     }
 
     [Theory]

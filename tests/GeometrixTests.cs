@@ -20,6 +20,7 @@ public class GeometrixTests
         Assert.Equal(90, GeoTools.GetRhumbBearing(new GeoPoint(0, 0), new GeoPoint(0, 1)), 9);
         Assert.Equal(0, GeoTools.GetRhumbBearing(new GeoPoint(0, 0), new GeoPoint(1, 0)), 9);
         Near(end, GeoTools.GetRhumbDestination(start, GeoTools.GetRhumbBearing(start, end), GeoTools.GetRhumbDistance(start, end)));
+        Near(new GeoPoint(0, 179.5), GeoTools.GetRhumbDestination(new GeoPoint(0, -179.5), 270, 111319.49));
 
         var line = GeoTools.GenerateRhumbline(new GeoPoint(0, 0), new GeoPoint(0, 10), true, 100000);
         Assert.Equal(13, line.Count);
@@ -60,6 +61,8 @@ public class GeometrixTests
         GeoPoint p1 = new GeoPoint(0, 0), p2 = new GeoPoint(0, 1);
         DateTime t1 = new DateTime(2026, 6, 1, 0, 0, 0);
         GeoTools.ComputeAxis(p1, t1, 10, p2, t1.AddHours(10), 10, 1.2, 2, 0, out double a, out double b);
+        double focus = GeoTools.GetRhumbDistance(p1, p2) / 2;
+        Assert.Equal(focus * focus, a * a - b * b, 1e-6 * focus * focus);
         var ellipse = GeoTools.GenerateEllipse(p1, p2, a, b, 12);
         Assert.Equal(12, ellipse.Count);
         Near(new GeoPoint(0, 0.5), new GeoPoint(ellipse.Average(p => p.Latitude), ellipse.Average(p => p.Longitude)));
@@ -83,6 +86,8 @@ public class GeometrixTests
         Assert.True(poly.PointIsInside(new GeoPoint(2, 2)));
         Assert.False(poly.PointIsInside(new GeoPoint(8, 8)));
         Assert.True(poly.PointIsInside(new GeoPoint(5, 5)));
+        // Open, the edge from the last vertex back to the first is still an edge: (1, 8) lies beyond it.
+        Assert.False(new GeoPoly(new[] { new GeoPoint(0, 0), new GeoPoint(10, 3), new GeoPoint(5, 10) }).PointIsInside(new GeoPoint(1, 8)));
     }
 
     [Fact]

@@ -86,6 +86,8 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.Geometrix
             {
                 List<double> crossVectors = Vertexes
                     .Skip(1)
+                    // The closing edge, from the last vertex back to the first, unless the list already repeats the first vertex
+                    .Concat(Vertexes.Take(1).Where(first => first.Latitude != Vertexes.Last().Latitude || first.Longitude != Vertexes.Last().Longitude))
                     .Select((p, i) => (point.Latitude - Vertexes[i].Latitude) * (p.Longitude - Vertexes[i].Longitude) - (point.Longitude - Vertexes[i].Longitude) * (p.Latitude - Vertexes[i].Latitude))
                     .ToList();
 

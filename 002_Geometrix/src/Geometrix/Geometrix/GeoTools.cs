@@ -136,7 +136,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.Geometrix
             {
                 lat2 = (lat2) > 0 ? System.Math.PI - lat2 : (-System.Math.PI) - lat2;
             }
-            double lon2 = ((lon1 + dLon + System.Math.PI) % (2 * System.Math.PI)) - System.Math.PI;
+            double lon2 = ((lon1 + dLon + 3 * System.Math.PI) % (2 * System.Math.PI)) - System.Math.PI;
 
             GeoPoint newPoint = new GeoPoint(RadToDeg(lat2), RadToDeg(lon2));
 
@@ -158,7 +158,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.Geometrix
             else a = distanceInMeters;
 
             a += Increase * 2.0;
-            b = System.Math.Sqrt(a * a - distanceBetweenPoints * distanceBetweenPoints) / 2.0;
+            b = System.Math.Sqrt(a * a - distanceBetweenPoints * distanceBetweenPoints);
 
             a = a / 2.0;
             b = b / 2.0;           

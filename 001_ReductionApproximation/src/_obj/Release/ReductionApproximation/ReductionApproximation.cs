@@ -167,7 +167,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ReductionApproximati
                 stack.RemoveRange(0, 2);
                
                 double dmax = 0;
-                int index = startIndex;
+                int index = startIndex + 1;
 
                 for (int i = startIndex + 1; i < endIndex; i++)
                 {
@@ -192,7 +192,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ReductionApproximati
                     }
                 }
 
-                if (dmax >= epsilon)
+                if (dmax >= epsilon && index < endIndex)
                 {
                     stack.Add(startIndex);
                     stack.Add(index);
