@@ -17,7 +17,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
             else
                 Alg = AlgType.Geographical;
 
-            return PointsApproximation.Approximation(positions.Select(a => PositionObservation_CoreToStean(a)).ToArray(), rpmValues.Select(a => a.Select(b => DoubleObservation_CoreToStean(b)).ToArray()).ToList(), Alg);
+            return PointsApproximation.Approximation(positions.Select(a => ToPositionObservation(a)).ToArray(), rpmValues.Select(a => a.Select(b => ToDoubleObservation(b)).ToArray()).ToList(), Alg);
         }
         
         public Position[] DouglasPeuckerAngleDist(object[] pointList, double epsilon, int type)
@@ -28,10 +28,10 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
             else
                 Alg = AlgType.Geographical;
 
-            return PointsReduction.DouglasPeuckerAngleDist(pointList.Select(a => Position_CoreToStean(a)).ToArray(), epsilon, Alg);
+            return PointsReduction.DouglasPeuckerAngleDist(pointList.Select(a => ToPosition(a)).ToArray(), epsilon, Alg);
         }
 
-        private PositionObservation PositionObservation_CoreToStean(object p)
+        private PositionObservation ToPositionObservation(object p)
         {
             if (p == null) return null;
 
@@ -57,12 +57,12 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
 
             PositionObservation po = new PositionObservation();
             po.Timestamp = timestamp;
-            po.Value = Position_CoreToStean(value);
+            po.Value = ToPosition(value);
 
             return po;
         }
 
-        private Position Position_CoreToStean(object p)
+        private Position ToPosition(object p)
         {
             if (p == null) return null;
 
@@ -101,7 +101,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ObservationTypeConne
             return result;
         }
 
-        private DoubleObservation DoubleObservation_CoreToStean(object p)
+        private DoubleObservation ToDoubleObservation(object p)
         {
             if (p == null) return null;
 
