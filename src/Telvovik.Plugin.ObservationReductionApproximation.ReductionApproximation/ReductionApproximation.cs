@@ -3,7 +3,6 @@ using Telvovik.Plugin.ObservationReductionApproximation.ObservationTypes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace Telvovik.Plugin.ObservationReductionApproximation.ReductionApproximation
 {
@@ -118,7 +117,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ReductionApproximati
             GeoPoint pos1 = new GeoPoint(p1.Latitude, p1.Longitude);
             GeoPoint pos2 = new GeoPoint(p2.Latitude, p2.Longitude);
 
-            GeoPoint destination = new GeoPoint();
+            GeoPoint destination;
 
             if (Math.Abs(pos1.Latitude - pos2.Latitude) < 0.00000001 && Math.Abs(pos1.Longitude - pos2.Longitude) < 0.00000001)
             {
@@ -126,7 +125,7 @@ namespace Telvovik.Plugin.ObservationReductionApproximation.ReductionApproximati
             }
             else
             {
-                double distance = Math.Abs(((double)(dt2.Ticks - dt_new.Ticks) / ((double)(dt2.Ticks - dt1.Ticks))) * (GeoTools.GetRhumbDistance(pos2, pos1)));
+                double distance = Math.Abs(((double)(dt2.Ticks - dt_new.Ticks) / (dt2.Ticks - dt1.Ticks)) * (GeoTools.GetRhumbDistance(pos2, pos1)));
                 double bearing = dt_new.Ticks < dt2.Ticks ? GeoTools.GetRhumbBearing(pos2, pos1) : GeoTools.GetRhumbBearing(pos1, pos2);
 
                 destination = GeoTools.GetRhumbDestination(pos2, bearing, distance);
