@@ -56,7 +56,7 @@ public class ConnectorTests
     [Theory]
     [InlineData(0, 0.01)]
     [InlineData(1, 100.0)]
-    public void Reduction_drops_a_point_near_the_line_and_keeps_one_far_off(int type, double epsilon)
+    public async Task Reduction_drops_a_point_near_the_line_and_keeps_one_far_off(int type, double epsilon)
     {
         // (0.0001, 1) lies about 11 m off the line between its neighbours; (0, 2) lies far off the line to (0.5, 3).
         var track = new[] { Pos(0, 0), Pos(0.0001, 1), Pos(0, 2), Pos(0.5, 3), Pos(0, 4) };
@@ -64,9 +64,9 @@ public class ConnectorTests
         var kept = connector.DouglasPeuckerAngleDist(track, epsilon, type);
 
         Assert.Equal(new[] { 0.0, 2, 3, 4 }, kept.Select(p => p.Longitude));
-        var all = Task.Run(() => connector.DouglasPeuckerAngleDist(track, 0, type));
-        Assert.True(all.Wait(5000), "epsilon 0 must end");
-        Assert.Equal(5, all.Result.Length);
+        // With epsilon 0 every point is kept, and the reduction must end.
+        var all = await Task.Run(() => connector.DouglasPeuckerAngleDist(track, 0, type)).WaitAsync(TimeSpan.FromSeconds(5));
+        Assert.Equal(5, all.Length);
     }
 
     [Theory]
